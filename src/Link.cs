@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Link
+{
+    public void OpenLinkJSPlugin(string url)
+    {
+        Application.OpenURL(url);
+    }
+}
