@@ -173,6 +173,7 @@ public class GameMenu : MonoBehaviour {
 
 	public void RestartCurrentLevel()
 	{
+		restarting = true;
 		Invoke("GameOver", 2);
 	}
 
