@@ -36,7 +36,7 @@ public static class Scenes
         {
             Button level = MakeButton("Level" + (i + 1), menu.StartMenu.transform, "Level " + (i + 1), null);
             level.gameObject.AddComponent<UIMouseSound>();
-            level.gameObject.AddComponent<AudioSource>().clip = Silence("Hover", 0.2f);
+            level.gameObject.AddComponent<AudioSource>().clip = Silence("Hover", 0.5f);
             Transform stars = Make("Stars", level.transform).transform;
             for (int s = 1; s <= 3; s++) Make("Star" + s, stars, typeof(Image));
             Label("Time", level.transform, "--:--");
