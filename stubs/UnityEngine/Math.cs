@@ -42,7 +42,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && this == v;
         public override int GetHashCode() => (x, y, z).GetHashCode();
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     // kept as Euler angles; a vector turns about Z, then X, then Y, as in Unity
@@ -88,7 +87,6 @@ namespace UnityEngine
 
         public static Color operator *(Color c, float f) => new Color(c.r * f, c.g * f, c.b * f, c.a * f);
         public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
 
     public static class Mathf
