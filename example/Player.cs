@@ -68,7 +68,7 @@ public static class Player
             Console.WriteLine("(no input: the EventSystem is off while the UI animates)");
             return;
         }
-        GameObject target = Find(name);
-        foreach (Component c in target.GetComponents<Component>()) deliver(c, new PointerEventData(events));
+        PointerEventData eventData = new PointerEventData(events);
+        foreach (Component c in Find(name).GetComponents<Component>()) deliver(c, eventData);
     }
 }
