@@ -248,7 +248,7 @@ public class GameMenu : MonoBehaviour {
 		
 		GameController.Achievements.TotalScore += levelScore;
 		if (global::MainMenu.GameData.Levels [Application.loadedLevel - 1].Stars < stars)
-			GameController.Achievements.Stars += stars;
+			GameController.Achievements.Stars += stars - global::MainMenu.GameData.Levels [Application.loadedLevel - 1].Stars;
 
 		ResultLevelScore.text = "等级评分: " + levelScore;
 		ResultTotalScore.text = "总得分: " + GameController.Achievements.TotalScore;

@@ -56,7 +56,10 @@ public class GameMenuTests
     [Fact]
     public void FinishLevelSavesProgressAndTheMenuShowsIt()
     {
-        Game.Start("Menu");
+        Game.Fresh();
+        Game.SaveLevels(new LevelData { Unlocked = true, Stars = 1, BestTime = 60 });
+        DataAccess.Save("Achievements", JsonUtility.ToJson(new AchievementsData { Stars = 1 }), (d, e) => Assert.Null(e));
+        Game.Load("Menu");
         Player.Run("click Level1");
         Player.Run("wait 5");
         Player.Run("send GameMenu FinishLevel");
