@@ -58,7 +58,7 @@ public class GameMenuTests
     {
         Game.Fresh();
         Game.SaveLevels(new LevelData { Unlocked = true, Stars = 1, BestTime = 60 });
-        DataAccess.Save("Achievements", JsonUtility.ToJson(new AchievementsData { Stars = 1 }), (d, e) => Assert.Null(e));
+        new AchievementsData { Stars = 1 }.Save();
         Game.Load("Menu");
         Player.Run("click Level1");
         Player.Run("wait 5");
