@@ -61,7 +61,7 @@ public class GameMenu : MonoBehaviour {
 		}
 		Touchpad.anchoredPosition = new Vector2(-GetComponent<RectTransform>().sizeDelta.x / 2, 0);
 		Touchpad.sizeDelta = new Vector2(GetComponent<RectTransform>().sizeDelta.x / 2, 600);
-        Joystick.anchoredPosition = new Vector2(0, 0);
+        Joystick.anchoredPosition = Vector2.zero;
         Joystick.sizeDelta = new Vector2(GetComponent<RectTransform>().sizeDelta.x / 2, 600);
     }
 

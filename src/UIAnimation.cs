@@ -63,7 +63,7 @@ public class UIAnimation : MonoBehaviour {
             
             isPlaying = false;
             currentAnimation = null;
-            transform.localScale = new Vector3(1, 1, 1);
+            transform.localScale = Vector3.one;
         }
     }
 
@@ -162,7 +162,7 @@ public class UIAnimation : MonoBehaviour {
         }
         
         if (imageData != null) {
-            Color neededColor = new Color(1, 1, 1, 1);
+            Color neededColor = Color.white;
 
             if (currentAnimation.OpacityAnimation == OpacityAnimationType.ToInitial) {        
                 neededColor = imageData.AnimateColor;
@@ -190,7 +190,7 @@ public class UIAnimation : MonoBehaviour {
             }
 
             if (imageData != null) {
-                Color neededColor = new Color(1, 1, 1, 1);
+                Color neededColor = Color.white;
 
                 if (currentAnimation.OpacityAnimation == OpacityAnimationType.ToInitial) {
                     neededColor = imageData.AnimateColor;
@@ -214,7 +214,7 @@ public class UIAnimation : MonoBehaviour {
             }
 
             if (imageData != null) {
-                Color neededColor = new Color(1, 1, 1, 1);
+                Color neededColor = Color.white;
 
                 if (currentAnimation.OpacityAnimation == OpacityAnimationType.ToInitial) {
                     neededColor = imageData.AnimateColor;
