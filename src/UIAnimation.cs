@@ -244,43 +244,31 @@ public class UIAnimation : MonoBehaviour {
 
     public void AddImageMemory(Image img) {
         if (imageMemory.Where((x) => x.Object == img.transform).FirstOrDefault() == null) {
-            Color imageColor = img.color;
-            ImageMemory m = new ImageMemory(img.transform, imageColor);
-            imageMemory.Add(m);
+            imageMemory.Add(new ImageMemory(img.transform, img.color));
         }
     }
 
     private void SaveImagesOpacity(Transform root) {
 
         if (Root != null && Root.GetComponent<Image>() != null) {
-            Color imageColor = Root.GetComponent<Image>().color;
-            ImageMemory m = new ImageMemory(Root, imageColor);
-            imageMemory.Add(m);
+            imageMemory.Add(new ImageMemory(Root, Root.GetComponent<Image>().color));
         }
 
         if (root.GetComponent<Image>() != null) {
-            Color imageColor = root.GetComponent<Image>().color;
-            ImageMemory m = new ImageMemory(root, imageColor);
-            imageMemory.Add(m);
+            imageMemory.Add(new ImageMemory(root, root.GetComponent<Image>().color));
         }
 
         if (root.GetComponent<Text>() != null) {
-            Color imageColor = root.GetComponent<Text>().color;
-            ImageMemory m = new ImageMemory(root, imageColor);
-            imageMemory.Add(m);
+            imageMemory.Add(new ImageMemory(root, root.GetComponent<Text>().color));
         }
 
         for (int i = 0; i < root.childCount; i++) {
             if (root.GetChild(i).GetComponent<Image>() != null) {
-                Color imageColor = root.GetChild(i).GetComponent<Image>().color;
-                ImageMemory m = new ImageMemory(root.GetChild(i), imageColor);
-                imageMemory.Add(m);
+                imageMemory.Add(new ImageMemory(root.GetChild(i), root.GetChild(i).GetComponent<Image>().color));
             }
 
             if (root.GetChild(i).GetComponent<Text>() != null) {
-                Color imageColor = root.GetChild(i).GetComponent<Text>().color;
-                ImageMemory m = new ImageMemory(root.GetChild(i), imageColor);
-                imageMemory.Add(m);
+                imageMemory.Add(new ImageMemory(root.GetChild(i), root.GetChild(i).GetComponent<Text>().color));
             }
 
             SaveImagesOpacity(root.GetChild(i));
