@@ -62,8 +62,7 @@ public class Hightlighter : MonoBehaviour {
 	public void Deactivate()
 	{
 		ems = 0;
-		Color brightYellow = Color.yellow;
-		Color hightlight = brightYellow * ems;
+		Color hightlight = Color.yellow * ems;
 		hightlight.a = 255;
 		foreach (MeshRenderer mr in renderers)
 		{

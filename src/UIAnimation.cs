@@ -122,8 +122,7 @@ public class UIAnimation : MonoBehaviour {
 
             AnimateImages(transform);
 
-            Vector3 currentPosition = transform.position;
-            if (Math.Round(currentPosition.magnitude, 1) == Math.Round(neededPosition.magnitude, 1)) {
+            if (Math.Round(transform.position.magnitude, 1) == Math.Round(neededPosition.magnitude, 1)) {
                 if (Math.Round(transform.localScale.magnitude, 1) == Math.Round(currentAnimation.ScaleTo.magnitude, 1)) {
                     if (currentAnimation.Name == "Close") {
                         if (Root != null)
