@@ -16,9 +16,9 @@ public class Hightlighter : MonoBehaviour {
 		FindMaterials(transform);
 	}
 
-	void FindMaterials(Transform chld)
+	void FindMaterials(Transform root)
 	{
-		MeshRenderer[] rends = chld.GetComponents<MeshRenderer>();
+		MeshRenderer[] rends = root.GetComponents<MeshRenderer>();
 		foreach (MeshRenderer m in rends) {
 			renderers.Add (m);
 			foreach (Material mat in m.materials) {
@@ -27,8 +27,8 @@ public class Hightlighter : MonoBehaviour {
 				materials.Add (mat);
 			}
 		}
-		for (int i = 0; i < chld.childCount; i++) {
-			Transform child = chld.GetChild(i);
+		for (int i = 0; i < root.childCount; i++) {
+			Transform child = root.GetChild(i);
 			rends = child.GetComponents<MeshRenderer>();
 			foreach (MeshRenderer m in rends) {
 				renderers.Add (m);
